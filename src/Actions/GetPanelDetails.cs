@@ -51,7 +51,7 @@ namespace Jaltedex.CTDS.Actions
 			});
 			if (PanelMemberDetailsForm.Accepted)
 			{
-				post.PanelMember = AppConfig.PanelMember.Select(x => new PanelMemberItem {Id = x.Id, Value = PanelMemberDetailsForm.GetValue(x.Id)}).ToList();
+				post.PanelMember = AppConfig.PanelMember.Select(x => new Jaltedex.Communication.PanelMemberItem {Id = x.Id, Value = PanelMemberDetailsForm.GetValue(x.Id)}).ToList();
 				foreach (var item in post.PanelMember)
 				{
 					PanelMemberProvider.SetValue(item.Id, item.Value);

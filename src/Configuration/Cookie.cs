@@ -18,14 +18,14 @@ namespace Jaltedex.CTDS.Configuration
     public class Cookie : ConfigModel<Cookie>
     {
         /// <summary>
-        /// Expected value type per field type. A FieldType missing from this table makes
-        /// GetItemValueFor throw KeyNotFoundException.
+        /// Expected value type per field type. A FieldType missing from this table, such as
+        /// password, makes GetItemValueFor throw KeyNotFoundException.
         /// </summary>
         static readonly IDictionary<FieldType, Type> fieldTypes = new Dictionary<FieldType, Type>
                                                                                          {
-                                                                                             { FieldType.String, typeof(string) },
-                                                                                             { FieldType.Autocomplete, typeof(string) },
-                                                                                             { FieldType.Date, typeof(DateTime) }
+                                                                                             { FieldType.alphanumeric, typeof(string) },
+                                                                                             { FieldType.numeric, typeof(string) },
+                                                                                             { FieldType.date, typeof(DateTime) }
                                                                                          };
 
         public static string DefaultPath { get; set; }
@@ -51,7 +51,7 @@ namespace Jaltedex.CTDS.Configuration
         public object GetItemValueFor(PanelMemberField field)
         {
             var expectedType = fieldTypes[field.Type];
-            // A value of the wrong type is ignored, so a string stored for a Date field yields
+            // A value of the wrong type is ignored, so a string stored for a date field yields
             // null. SingleOrDefault returns null when nothing matches, and throws
             // InvalidOperationException if two items with the field's id both hold the expected
             // type.

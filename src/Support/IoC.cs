@@ -7,7 +7,6 @@
  */
 using System;
 using System.Linq;
-using Jaltedex.CTDS.Forms.PanelCheck;
 using Jaltedex.CTDS.Forms.PanelMemberDetails;
 using Jaltedex.CTDS.Interceptors;
 using Jaltedex.CTDS.MVP;

@@ -17,7 +17,7 @@ using MessageBox = Jaltedex.CTDS.Support.MessageBox;
 
 namespace Jaltedex.CTDS.Forms.PanelMemberDetails
 {
-	public class PanelMemberDetailsForm : BaseForm, IPanelMemberDetailsForm
+	public class PanelMemberDetailsForm : BaseForm, IPanelMemberDetailsForm, IPanelMemberDetailsView
 	{
 		[Dependency]
 		public MessageBox MessageBox { protected get; set; }

@@ -92,8 +92,8 @@ namespace Jaltedex.CTDS.Forms.PanelMemberDetails
 
         private object GetCurrentValueFor(PanelMemberField configField)
         {
-            // note: do not provide value for field which were not initialized (Text mode for example)
-            return configField.Type != FieldType.Text ? PanelMemberProvider.GetValue(configField.Id) : null;
+            // note: do not provide value for field which were not initialized (password mode for example)
+            return configField.Type != FieldType.password ? PanelMemberProvider.GetValue(configField.Id) : null;
         }
     }
 }

@@ -1,6 +1,6 @@
 /*
- * Checks panel-member values by field type. Alphanumeric and numeric values must match the field's
- * configured regex, and dates always pass. The regexes are compiled per field id whenever
+ * Checks panel-member values by field type. Alphanumeric, numeric and password values must match
+ * the field's configured regex, and dates always pass. The regexes are compiled per field id whenever
  * AppConfig is injected, so IsValid only works after the config has been set.
  */
 using System;
@@ -22,6 +22,7 @@ namespace Jaltedex.CTDS.Forms.Transmit {
             validators = new Dictionary<FieldType, Func<string, object, bool>> {
                 { FieldType.alphanumeric, ValidatePattern },
                 { FieldType.numeric, ValidatePattern },
+                { FieldType.password, ValidatePattern },
                 { FieldType.date, (x, v) => true }
             };
         }

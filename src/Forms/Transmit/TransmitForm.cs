@@ -21,7 +21,7 @@ using Jaltedex.CTDS.Forms.PanelMember;
 
 namespace Jaltedex.CTDS.Forms.Transmit
 {
-    public class TransmitForm : BaseForm, ITransmitFormView
+    public class TransmitForm : BaseForm, ITransmitFormView, ILogger, IProgressBar
     {
         protected PictureBox logo;
         protected PictureBox clickerImage;
