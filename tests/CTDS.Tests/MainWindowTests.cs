@@ -28,6 +28,10 @@ namespace Jaltedex.CTDS.Tests
                 Assert.Equal("Show details", Started.Control(window, "showHideDetails").Text);
                 Assert.Equal(new[] {"Member number", "Household size", "Date of birth", "PIN"},
                     fields.Controls.Cast<Control>().Select(x => x.Controls[0].Controls.Cast<Control>().Single(c => c.Name == "caption").Text));
+                var boxes = fields.Controls.Cast<PanelMemberFieldControl>().Select(x => x.ValueControl).ToList();
+                Assert.False(((TextBox) boxes[1]).UseSystemPasswordChar);
+                Assert.IsType<DateTimePicker>(boxes[2]);
+                Assert.True(((TextBox) boxes[3]).UseSystemPasswordChar);
                 Assert.Equal("AB1234", fields.GetValue("member"));
                 Assert.Equal(new DateTime(1970, 5, 4), fields.GetValue("birthdate"));
                 Assert.Equal(new[] {"Help", "Privacy"}, Started.Control(window, "links").Controls.Cast<Control>().Select(x => x.Text));

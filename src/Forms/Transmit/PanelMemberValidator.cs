@@ -1,7 +1,7 @@
 /*
  * Checks panel-member values by field type. Alphanumeric, numeric and password values must match
- * the field's configured regex, and dates always pass. The regexes are compiled per field id whenever
- * AppConfig is injected, so IsValid only works after the config has been set.
+ * the field's configured regex, and dates always pass. The regexes are compiled per field id
+ * whenever AppConfig is injected, so IsValid only works after the config has been set.
  */
 using System;
 using System.Collections.Generic;
