@@ -73,6 +73,15 @@ namespace Jaltedex.Clicker
             }
         }
 
+        private static void Access(string method, Action access, params object[] args)
+        {
+            Access(method, () =>
+            {
+                access();
+                return true;
+            }, args);
+        }
+
         private static Dictionary<int, string> ReadParameters()
         {
             var file = PathOf("parameters.txt");
@@ -97,7 +106,7 @@ namespace Jaltedex.Clicker
 
         public void Empty()
         {
-            Access("Empty", () => { File.WriteAllText(PathOf("barcodes.txt"), string.Empty); return 0; });
+            Access("Empty", () => File.WriteAllText(PathOf("barcodes.txt"), string.Empty));
         }
 
         public string GetParameter(int number)
@@ -117,13 +126,12 @@ namespace Jaltedex.Clicker
                 var parameters = ReadParameters();
                 parameters[number] = value;
                 File.WriteAllLines(PathOf("parameters.txt"), parameters.Select(x => x.Key + "=" + x.Value));
-                return 0;
             }, number, value);
         }
 
         public void SetDateTime(DateTime dateTime)
         {
-            Access("SetDateTime", () => { File.WriteAllText(PathOf("clock.txt"), dateTime.ToString("s", CultureInfo.InvariantCulture)); return 0; }, dateTime);
+            Access("SetDateTime", () => File.WriteAllText(PathOf("clock.txt"), dateTime.ToString("s", CultureInfo.InvariantCulture)), dateTime);
         }
     }
 }
