@@ -81,7 +81,8 @@ namespace Jaltedex.CTDS
                 Register<IViewLocalizator, FormLocalizator>().
                 Register<IPanelMemberProvider, TransmitFormPresenter>().
                 Register<IWebBrowser, Support.WebBrowser>().
-                Register<ILinksAware, TransmitFormPresenter>();
+                Register<ILinksAware, TransmitFormPresenter>().
+                Register<PanelMemberValidator>();
 
             ioc.
                 Intercept<ICTWS>().

@@ -142,26 +142,36 @@ namespace Jaltedex.CTDS.Tests
         }
 
         [Fact]
-        public void UpdateConfigFileRewritesTheConfigAndTheWindowShowsTheNewFieldsAndLinks()
+        public void UpdateConfigFileRewritesTheConfigAndTheWindowAndTheDetailsDialogShowTheNewFields()
         {
-            using (var service = new Service(@"<ResponseDataBlob><RequiredActions><RequiredAction><Action>UpdateConfigFile</Action></RequiredAction></RequiredActions>
+            var acceptEnabledAtFirst = true;
+            using (var service = new Service(@"<ResponseDataBlob><SessionId>s</SessionId><RequiredActions><RequiredAction><Action>UpdateConfigFile</Action></RequiredAction></RequiredActions>
 <Config>&lt;CONFIG&gt;&lt;VERSION&gt;2&lt;/VERSION&gt;
 &lt;LINKS&gt;&lt;LINK&gt;&lt;CAPTION&gt;Prizes&lt;/CAPTION&gt;&lt;URL&gt;https://www.example.org/prizes&lt;/URL&gt;&lt;/LINK&gt;&lt;/LINKS&gt;
 &lt;PANEL_MEMBER&gt;&lt;ITEM id=""member""&gt;&lt;CAPTION&gt;Member&lt;/CAPTION&gt;&lt;TYPE&gt;alphanumeric&lt;/TYPE&gt;&lt;SAVE&gt;true&lt;/SAVE&gt;&lt;/ITEM&gt;
 &lt;ITEM id=""postcode""&gt;&lt;CAPTION&gt;Postcode&lt;/CAPTION&gt;&lt;TYPE&gt;alphanumeric&lt;/TYPE&gt;&lt;PATTERN&gt;^[0-9]{4}$&lt;/PATTERN&gt;&lt;SAVE&gt;false&lt;/SAVE&gt;&lt;/ITEM&gt;&lt;/PANEL_MEMBER&gt;
-&lt;/CONFIG&gt;</Config></ResponseDataBlob>"))
+&lt;/CONFIG&gt;</Config></ResponseDataBlob>", "<ResponseDataBlob><SessionId>s</SessionId><RequiredActions><RequiredAction><Action>GetPanelDetails</Action></RequiredAction></RequiredActions></ResponseDataBlob>"))
             using (var program = new Started(service.Config))
+            using (new Dialogs(form =>
+            {
+                var fields = (PanelMemberControl) Started.Control(form, "identifiers");
+                acceptEnabledAtFirst = Started.Control(form, "accept").Enabled;
+                fields.SetValue("postcode", "1234");
+                Started.WaitFor(() => Started.Control(form, "accept").Enabled);
+                ((Button) Started.Control(form, "accept")).PerformClick();
+            }))
             {
                 FillAndTransmit(program);
+                Assert.False(acceptEnabledAtFirst);
+                Assert.Contains("<PanelMemberItem id=\"postcode\">" + Environment.NewLine + "      <Value xsi:type=\"xsd:string\">1234</Value>", service.Post(3));
                 var written = File.ReadAllText(Path.Combine(program.Folder, "config.xml"));
                 Assert.Contains("<VERSION>2</VERSION>", written);
                 Assert.Contains("<ITEM id=\"postcode\">", written);
                 Assert.Contains(service.Url, written);
                 var fields = (PanelMemberControl) Started.Control(program.Window, "identifiers");
                 Started.WaitFor(() => fields.Controls.Count == 2);
-                Assert.Equal("AB1234", fields.GetValue("member"));
+                Assert.Equal("1234", fields.GetValue("postcode"));
                 Assert.Equal(new[] {"Prizes"}, Started.Control(program.Window, "links").Controls.Cast<Control>().Select(x => x.Text));
-                Assert.False(Started.Control(program.Window, "transmit").Enabled);
             }
         }
 
