@@ -37,7 +37,7 @@ namespace Jaltedex.CTDS.Configuration
 
 		public static T FromXml(string input, bool validateRequiredFields = true)
 		{
-			using (MemoryStream stream = new MemoryStream(System.Text.Encoding.Default.GetBytes(input)))
+			using (MemoryStream stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(input)))
 			{
 				return FromXml(stream, validateRequiredFields);
 			}
@@ -70,7 +70,7 @@ namespace Jaltedex.CTDS.Configuration
 			// field, returns null, the same as a missing file.
 			try
 			{
-				using (Stream input = File.Open(file, FileMode.Open))
+				using (Stream input = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.Read))
 				{
 					return FromXml(input, validateRequiredFields);
 				}

@@ -48,9 +48,10 @@ namespace Jaltedex.CTDS.Setup {
             // File.Delete does not throw when the desktop shortcut is already gone.
             File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), filename));
             const bool RECURSIVE = true;
-            // Deletes the folder along with the shortcut inside it. Directory.Delete throws if the
-            // folder does not exist.
-            Directory.Delete(programsFolder, RECURSIVE);
+            // Deletes the folder along with the shortcut inside it, unless it is already gone.
+            if (Directory.Exists(programsFolder)) {
+                Directory.Delete(programsFolder, RECURSIVE);
+            }
         }
 
         void CreateShortcutIn(string folder) {

@@ -18,9 +18,9 @@ namespace Jaltedex.CTDS.Support {
         private const BindingFlags MembersBindingFlags = BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
         public static IEnumerable<PropertyInfo> NotXmlIgnored(this IEnumerable<PropertyInfo> self) {
-            // Keeps properties whose getter is an instance method and that carry no XmlIgnore
-            // attribute, whether declared on the property or inherited.
-            return self.Where(x => !x.GetGetMethod().IsStatic && x.GetCustomAttributes(typeof(XmlIgnoreAttribute), true).Length == 0);
+            // Keeps properties whose getter, public or not, is an instance method and that carry no
+            // XmlIgnore attribute, whether declared on the property or inherited.
+            return self.Where(x => x.GetGetMethod(true)?.IsStatic == false && x.GetCustomAttributes(typeof(XmlIgnoreAttribute), true).Length == 0);
         }
 
         public static bool IsSystem(this Type self) {

@@ -3,7 +3,8 @@
  * here. The device's memory is the folder named by the environment variable CLICKER_DIR: the
  * barcodes are the lines of barcodes.txt, the parameters are number=value lines of
  * parameters.txt and the clock is kept in clock.txt. A file it cannot read or write throws
- * ClickerException.
+ * ClickerException. It takes one connection at a time: Open fails while it is open, until
+ * Close.
  */
 using System;
 using System.Collections.Generic;
@@ -90,13 +91,16 @@ namespace Jaltedex.Clicker
                 .ToDictionary(x => int.Parse(x.Split('=')[0]), x => x.Substring(x.IndexOf('=') + 1));
         }
 
+        private bool open;
+
         public bool Open()
         {
-            return Directory.Exists(Folder);
+            return !open && (open = Directory.Exists(Folder));
         }
 
         public void Close()
         {
+            open = false;
         }
 
         public Barcodes ReadBarcodes()

@@ -30,6 +30,18 @@ namespace Jaltedex.CTDS.Tests
             Assert.Null(ConfigModel<AppConfig>.FromXmlFile(path));
         }
 
+        public class Note : ConfigModel<Note>
+        {
+            public string Text { get; set; }
+            private string Draft { get; set; }
+        }
+
+        [Fact]
+        public void ASettingsClassWithAPrivatePropertyIsRead()
+        {
+            Assert.Equal("sent", Note.FromXml("<Note><Text>sent</Text></Note>").Text);
+        }
+
         [Fact]
         public void TheCookieGivesOnlyValuesOfTheFieldsType()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -20,7 +21,12 @@ namespace Jaltedex.CTDS.Tests
         [Fact]
         public void OpensLocalizedWithTheConfigsFieldsSavedValuesAndLinks()
         {
-            using (var program = new Started(cookie: Cookie))
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.Copy("config.xml", Path.Combine(folder, "config.xml"));
+            // Read while another reader, such as a second start, holds the config open.
+            using (File.Open(Path.Combine(folder, "config.xml"), FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (var program = new Started(cookie: Cookie, folder: folder))
             {
                 var window = program.Show();
                 var fields = (PanelMemberControl) Started.Control(window, "identifiers");

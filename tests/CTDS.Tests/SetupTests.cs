@@ -23,5 +23,13 @@ namespace Jaltedex.CTDS.Tests
             new RenameApplication {Context = context}.Install(new Hashtable());
             Assert.Contains("value=\"Panel\"", File.ReadAllText(Path.Combine(target, "ctds.exe.config")));
         }
+
+        [Fact]
+        public void UninstallRunsWhenTheProgramsFolderIsAlreadyGone()
+        {
+            var context = new InstallContext();
+            context.Parameters["ProductName"] = Path.GetRandomFileName();
+            new CreateShortcuts {Context = context}.Uninstall(new Hashtable());
+        }
     }
 }

@@ -122,6 +122,10 @@ namespace Jaltedex.CTDS.Tests
                 Started.WaitFor(() => dialogs.Titles.Count == 1 && Started.Control(program.Window, "transmit").Enabled);
                 Assert.Equal("Service errors", dialogs.Titles[0]);
                 Assert.True(Started.Control(program.Window, "identifiers").Enabled);
+                // The clicker was closed, so the next transmit opens it again.
+                ((Button) Started.Control(program.Window, "transmit")).PerformClick();
+                Started.WaitFor(() => program.Log.Contains("Transmission finished.") || dialogs.Titles.Count == 2);
+                Assert.DoesNotContain("The clicker was not found.", program.Log);
             }
         }
 

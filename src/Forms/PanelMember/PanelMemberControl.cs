@@ -83,6 +83,10 @@ namespace Jaltedex.CTDS.Forms.PanelMember
                 fieldControls.Add(x.Id, control);
             }
 
+            // The previous controls are disposed once their values have been carried over.
+            foreach (var old in existingValues.Values)
+                old.Dispose();
+
             var focusControl = fieldControls.Values.FirstOrDefault();
             if (focusControl != null) 
                 focusControl.Focus();

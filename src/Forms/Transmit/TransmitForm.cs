@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using ComponentFactory.Krypton.Toolkit;
 using Jaltedex.CTDS.Configuration;
@@ -337,7 +338,9 @@ namespace Jaltedex.CTDS.Forms.Transmit
 
         public virtual void ShowLinks(IEnumerable<Link> links)
         {
-            // Previous links are cleared so that repeated calls replace the list.
+            // Previous links are disposed and cleared so that repeated calls replace the list.
+            foreach (var old in this.links.Controls.Cast<Control>().ToList())
+                old.Dispose();
             this.links.Controls.Clear();
             foreach (var x in links)
             {

@@ -125,11 +125,10 @@ namespace Jaltedex.CTDS.Forms.Transmit
                 var panelMember = Config.PanelMember.Select(x => new Jaltedex.Communication.PanelMemberItem { Id = x.Id, Value = view.GetValue(x.Id) });
 
                 Transmitter.Transmit(barcodes, panelMember);
-
-                this.Clicker.Close();
             }
             finally
             {
+                this.Clicker.Close();
                 view.EnableClose(true);
                 view.EnableFields(true);
 
