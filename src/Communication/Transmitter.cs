@@ -25,8 +25,8 @@ namespace Jaltedex.CTDS.Communication {
         public AppConfig Config { private get; set; }
 
 
-        private static bool RequiresRepost(PostDataBlob self) {
-            return self.SessionId != null;
+        private static bool RequiresRepost(PostDataBlob post) {
+            return post.SessionId != null;
         }
 
         public void Transmit(Barcodes barcodes, IEnumerable<Jaltedex.Communication.PanelMemberItem> panelMember) {

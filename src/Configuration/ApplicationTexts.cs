@@ -21,13 +21,13 @@ namespace Jaltedex.CTDS.Configuration {
                 // For "errors.Generic:Oops\n", the category is "errors", the key is "generic" and
                 // the value is "Oops" followed by a newline. Only the first dot splits the line,
                 // so a key may contain further dots.
-                var categoryEnd = line.Split('.')[0];
+                var category = line.Split('.')[0];
                 Dictionary<string, string> texts;
-                if (!textsByCategory.TryGetValue(categoryEnd, out texts)) {
+                if (!textsByCategory.TryGetValue(category, out texts)) {
                     texts = new Dictionary<string, string>();
-                    textsByCategory.Add(categoryEnd, texts);
+                    textsByCategory.Add(category, texts);
                 }
-                var entry = line.Substring(categoryEnd.Length + 1);
+                var entry = line.Substring(category.Length + 1);
                 var splitPosition = entry.IndexOf(':');
                 // A line without a dot or a colon, or a key repeated within a category, makes the
                 // constructor throw.

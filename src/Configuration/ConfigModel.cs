@@ -163,15 +163,15 @@ namespace Jaltedex.CTDS.Configuration
 			{
 				return;
 			}
-			foreach (PropertyInfo foo in type.GetProperties())
+			foreach (PropertyInfo property in type.GetProperties())
 			{
-				if (foo.Name.EndsWith(Specified))
+				if (property.Name.EndsWith(Specified))
 				{
-					foo.SetValue(obj, true, null);
+					property.SetValue(obj, true, null);
 				}
 				else
 				{
-					object value = foo.GetValue(obj, null);
+					object value = property.GetValue(obj, null);
 					if (value is IList)
 					{
 						foreach (object item in (IList)value)

@@ -20,11 +20,11 @@ namespace Jaltedex.CTDS.Interceptors {
         
         public static CTDSException CTDSExceptionFor(this IMethodInvocation self, IMethodReturn result) {
             if (result.Exception is ClickerException) {
-                var x = (ClickerException) result.Exception;
+                var clickerException = (ClickerException) result.Exception;
                 // The data holds the clicker method, its result and then its arguments, in that
                 // order.
-                var data = new List<object> {x.Method, x.Result};
-                data.AddRange(x.Args);
+                var data = new List<object> {clickerException.Method, clickerException.Result};
+                data.AddRange(clickerException.Args);
                 return new CTDSException("clicker",  data.ToArray());
             } else {
                 var data = new object[self.Arguments.Count + 1];
