@@ -61,7 +61,7 @@ namespace Jaltedex.CTDS
         protected override void OnCreateMainForm()
         {
             ConfigureIoC();
-            MainForm = (Form)ioc.Get<TransmitForm>();
+            MainForm = ioc.Get<TransmitForm>();
         }
 
         private static IoC ioc;

@@ -20,8 +20,7 @@ namespace Jaltedex.CTDS.Actions
 
         public override void Perform(ResponseDataBlob response, Jaltedex.Communication.PostDataBlob post)
         {
-            var encrypted = false;
-            var newConfig = AppConfig.FromXml(response.Config, encrypted);
+            var newConfig = AppConfig.FromXml(response.Config, validateRequiredFields: false);
 
             Copy(newConfig, Config);
 

@@ -47,25 +47,24 @@ namespace Jaltedex.CTDS.Setup {
             var programsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Programs), Context.Parameters["ProductName"]);
             // File.Delete does not throw when the desktop shortcut is already gone.
             File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), filename));
-            const bool RECURSIVE = true;
             // Deletes the folder along with the shortcut inside it, unless it is already gone.
             if (Directory.Exists(programsFolder)) {
-                Directory.Delete(programsFolder, RECURSIVE);
+                Directory.Delete(programsFolder, recursive: true);
             }
         }
 
         void CreateShortcutIn(string folder) {
-            var target_dir = Context.Parameters["TargetDir"];
+            var targetDir = Context.Parameters["TargetDir"];
             var name = Context.Parameters["ProductName"];
 
             // For example, the desktop folder and product Panel give <Desktop>\Panel.lnk.
             var filename = Path.Combine(folder, name) + ".lnk";
             var shell = new WshShellClass();
             IWshShortcut link = (IWshShortcut)shell.CreateShortcut(filename);
-            link.WorkingDirectory = target_dir;
-            link.TargetPath = Path.Combine(target_dir, "ctds.exe");
+            link.WorkingDirectory = targetDir;
+            link.TargetPath = Path.Combine(targetDir, "ctds.exe");
             link.Description = name;
-            link.IconLocation = Path.Combine(target_dir, @"resources\icon.ico");
+            link.IconLocation = Path.Combine(targetDir, @"resources\icon.ico");
             link.Save();
             // Releases the COM references right away instead of leaving them to garbage
             // collection.
